@@ -51,6 +51,7 @@ namespace RhinoMocks
             {
                 return;
             }
+            flyer.Kill();
             
             // The flyer is split a little right of centre (width/2 + 6); each half keeps its
             // pixels and fills the rest with transparent.

@@ -59,6 +59,7 @@ namespace RhinoMocks
             }
 
             _isAlive = false;
+            flyer.Kill();
 
             // Shrapnel stars can themselves burst again on a matching hit, so chains are possible.
             if (flyer.BusterType == _busterType)
