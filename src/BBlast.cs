@@ -28,6 +28,11 @@ namespace RhinoMocks
         public int FeatureTeamBugsToFix = 50;
 
         private Timer _timer = new Timer();
+        private Project _project;
+        private List<Buster> _busters = new List<Buster>();
+        private BlackHoleBuster _blackHoleBuster;
+        private BusterSelector _busterSelector = new BusterSelector();
+        private string _lossMessage;
 
         public BBlast()
         {
@@ -40,6 +45,10 @@ namespace RhinoMocks
             ScoreCard = new ScoreCard(this);
             LevelDisplayer = new LevelDisplayer(this);
             TextDisplayer = new TextDisplayer(this);
+            // A clone, because chipping clears pixels in the project's own image.
+            _project = new Project(this, BBUtils.CloneBitmap(GraphicsHolder.Instance.DealPlanning), 0, 0, 0, 0, 0, 0);
+            _blackHoleBuster = new BlackHoleBuster(this);
+            _busters.AddRange(new Buster[] { new StarBuster(this), new SnipBuster(this), new BubbleBuster(this), new AcidBuster(this), _blackHoleBuster });
 
             SpawnManager.StartNextLevel();
             LevelDisplayer.ShowNextLevel();
@@ -62,6 +71,128 @@ namespace RhinoMocks
             if (State == BBlastState.LevelDisplay)
             {
                 LevelDisplayer.Update(dt);
+                if (!LevelDisplayer.IsActive)
+                {
+                    State = BBlastState.Playing;
+                }
+            }
+            else if (State == BBlastState.Playing)
+            {
+                Play();
+            }
+        }
+
+        private Buster CurrentBuster
+        {
+            get { return _busters.Find(buster => buster.BusterType == _busterSelector.SelectedBuster); }
+        }
+
+        private void Play()
+        {
+            if (SpawnManager.BugsLeftInLevel > 0)
+            {
+                SpawnManager.Update();
+            }
+
+            // Copies, since a star adds shrapnel to Projectiles while it moves or collides.
+            foreach (Flyer flyer in Flyers.ToArray())
+            {
+                flyer.Move();
+            }
+            foreach (Projectile projectile in Projectiles.ToArray())
+            {
+                projectile.Move();
+            }
+            foreach (Projectile projectile in Projectiles.ToArray())
+            {
+                foreach (Flyer flyer in Flyers.ToArray())
+                {
+                    if (projectile.IsAlive && flyer.IsAlive && HitBox(projectile).IntersectsWith(HitBox(flyer)))
+                    {
+                        projectile.HandleCollision(flyer);
+                    }
+                }
+            }
+
+            foreach (Flyer flyer in Flyers)
+            {
+                if (flyer.IsAlive && flyer.X <= _project.X + _project.Width)
+                {
+                    Miss(flyer);
+                }
+            }
+
+            SpawnManager.BugsLeftInLevel -= Flyers.RemoveAll(flyer => !flyer.IsAlive);
+            Projectiles.RemoveAll(projectile => !projectile.IsAlive);
+
+            foreach (Buster buster in _busters)
+            {
+                buster.Update();
+            }
+            _busterSelector.Update();
+            TextDisplayer.Update();
+            _project.Update();
+        }
+
+        /// <summary>
+        /// A flyer that reaches the project dies without a kill and chips a piece off it; the
+        /// project throws once nothing is left, and that ends the game.
+        /// </summary>
+        private void Miss(Flyer flyer)
+        {
+            flyer.IsAlive = false;
+            ScoreCard.CurrentScore.BugsMissed[flyer.BusterType]++;
+            try
+            {
+                _project.ChipOffPiece();
+            }
+            catch (Exception e)
+            {
+                _lossMessage = e.Message;
+                State = BBlastState.GameOver;
+            }
+        }
+
+        private static RectangleF HitBox(Entity entity)
+        {
+            return new RectangleF((float)entity.X, (float)entity.Y, (float)(entity.Width * entity.Scale), (float)(entity.Height * entity.Scale));
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+
+            Buster buster = CurrentBuster;
+            if (State == BBlastState.Playing && buster.CanFire())
+            {
+                buster.Fire(e.X, e.Y);
+                ScoreCard.CurrentScore.ShotsFired[buster.BusterType]++;
+            }
+        }
+
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            if (e.Delta > 0)
+            {
+                _busterSelector.ScrollLeft();
+            }
+            else
+            {
+                _busterSelector.ScrollRight();
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode >= Keys.D1 && e.KeyCode <= Keys.D5)
+            {
+                _busterSelector.SelectedBuster = (BusterTypes)(e.KeyCode - Keys.D1);
             }
         }
 
@@ -69,7 +200,25 @@ namespace RhinoMocks
         {
             Graphics g = e.Graphics;
             g.Clear(Color.White);
+            _project.Draw(g);
+            foreach (Flyer flyer in Flyers)
+            {
+                flyer.Draw(g);
+            }
+            foreach (Projectile projectile in Projectiles)
+            {
+                projectile.Draw(g);
+            }
+            _blackHoleBuster.DrawBlackHoles(g);
+            CurrentBuster.Draw(g);
+            _busterSelector.Draw(g);
+            g.DrawString("Project: " + _project.Health + "%", BBFonts.ScoreFont, Brushes.Black, 260, 14);
+            TextDisplayer.Draw(g);
             LevelDisplayer.Draw(g);
+            if (State == BBlastState.GameOver)
+            {
+                g.DrawString(_lossMessage, BBFonts.LevelFont, Brushes.Red, 512, 300, BBFonts.CenteredFormat);
+            }
         }
     }
 }

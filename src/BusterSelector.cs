@@ -177,7 +177,7 @@ namespace RhinoMocks
                     i = 0;
                 // The signed difference rotates the long way round for distant jumps. Example:
                 // going from 4 to 0 turns four steps rather than one.
-                int diff = (int)_selectedBuster - i;
+                int diff = i - (int)_selectedBuster;
                 if (diff == 0)
                     return;
 
