@@ -76,10 +76,23 @@ namespace RhinoMocks
                     State = BBlastState.Playing;
                 }
             }
-            else if (State == BBlastState.Playing)
+            else if (State == BBlastState.FeatureTeam && LevelDisplayer.IsActive)
+            {
+                LevelDisplayer.Update(dt);
+            }
+            else if (IsPlaying)
             {
                 Play();
             }
+            else if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            {
+                ScoreCard.Update(dt);
+            }
+        }
+
+        private bool IsPlaying
+        {
+            get { return State == BBlastState.Playing || (State == BBlastState.FeatureTeam && !LevelDisplayer.IsActive); }
         }
 
         private Buster CurrentBuster
@@ -118,7 +131,12 @@ namespace RhinoMocks
             {
                 if (flyer.IsAlive && flyer.X <= _project.X + _project.Width)
                 {
-                    Miss(flyer);
+                    // A bug that gets past in the feature-team stage leaves without a miss.
+                    flyer.IsAlive = false;
+                    if (State != BBlastState.FeatureTeam)
+                    {
+                        Miss(flyer);
+                    }
                 }
             }
 
@@ -132,15 +150,43 @@ namespace RhinoMocks
             _busterSelector.Update();
             TextDisplayer.Update();
             _project.Update();
+
+            if (IsPlaying && SpawnManager.BugsLeftInLevel == 0)
+            {
+                Flyers.Clear();
+                Projectiles.Clear();
+                State = State == BBlastState.Playing ? BBlastState.ScoreCard : BBlastState.FeatureTeamScore;
+                ScoreCard.ShowScoreCard();
+            }
         }
 
         /// <summary>
-        /// A flyer that reaches the project dies without a kill and chips a piece off it; the
-        /// project throws once nothing is left, and that ends the game.
+        /// After a dismissed score card comes the next sprint, or, after every third sprint's
+        /// card, the feature-team stage.
+        /// </summary>
+        private void StartNextStage()
+        {
+            ScoreCard.Reset();
+            if (State == BBlastState.ScoreCard && SpawnManager.CurrentLevel % 3 == 0)
+            {
+                SpawnManager.StartFeatureTeam();
+                LevelDisplayer.StartFeatureTeam();
+                State = BBlastState.FeatureTeam;
+            }
+            else
+            {
+                SpawnManager.StartNextLevel();
+                LevelDisplayer.ShowNextLevel();
+                State = BBlastState.LevelDisplay;
+            }
+        }
+
+        /// <summary>
+        /// A flyer that reaches the project is missed and chips a piece off it; the project throws
+        /// once nothing is left, and that ends the game.
         /// </summary>
         private void Miss(Flyer flyer)
         {
-            flyer.IsAlive = false;
             ScoreCard.CurrentScore.BugsMissed[flyer.BusterType]++;
             try
             {
@@ -166,8 +212,18 @@ namespace RhinoMocks
                 return;
             }
 
+            if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            {
+                ScoreCard.OnMouseClick();
+                if (!ScoreCard.IsActive)
+                {
+                    StartNextStage();
+                }
+                return;
+            }
+
             Buster buster = CurrentBuster;
-            if (State == BBlastState.Playing && buster.CanFire())
+            if (IsPlaying && buster.CanFire())
             {
                 buster.Fire(e.X, e.Y);
                 ScoreCard.CurrentScore.ShotsFired[buster.BusterType]++;
@@ -215,6 +271,10 @@ namespace RhinoMocks
             g.DrawString("Project: " + _project.Health + "%", BBFonts.ScoreFont, Brushes.Black, 260, 14);
             TextDisplayer.Draw(g);
             LevelDisplayer.Draw(g);
+            if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            {
+                ScoreCard.Draw(g);
+            }
             if (State == BBlastState.GameOver)
             {
                 g.DrawString(_lossMessage, BBFonts.LevelFont, Brushes.Red, 512, 300, BBFonts.CenteredFormat);

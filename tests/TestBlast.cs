@@ -3,6 +3,10 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using RhinoMocks;
+using Xunit;
+
+// GraphicsHolder parses one image string at a time, so forms are not made in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BBlastTests
 {
