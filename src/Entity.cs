@@ -7,62 +7,27 @@ namespace RhinoMocks
         protected BBlast _blast;
         protected Bitmap _image;
         protected bool _isAlive = true;
-        private double _x, _y, _dx, _dy, _ax, _ay;
-        private double _scale = 1;
 
         public Entity(BBlast blast, Bitmap image, double x, double y, double dx, double dy, double ax, double ay)
         {
             _blast = blast;
             _image = image;
-            _x = x;
-            _y = y;
-            _dx = dx;
-            _dy = dy;
-            _ax = ax;
-            _ay = ay;
+            X = x;
+            Y = y;
+            Dx = dx;
+            Dy = dy;
+            Ax = ax;
+            Ay = ay;
+            Scale = 1;
         }
 
-        public double X
-        {
-            get { return _x; }
-            set { _x = value; }
-        }
-
-        public double Y
-        {
-            get { return _y; }
-            set { _y = value; }
-        }
-
-        public double Dx
-        {
-            get { return _dx; }
-            set { _dx = value; }
-        }
-
-        public double Dy
-        {
-            get { return _dy; }
-            set { _dy = value; }
-        }
-
-        public double Ax
-        {
-            get { return _ax; }
-            set { _ax = value; }
-        }
-
-        public double Ay
-        {
-            get { return _ay; }
-            set { _ay = value; }
-        }
-
-        public double Scale
-        {
-            get { return _scale; }
-            set { _scale = value; }
-        }
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Dx { get; set; }
+        public double Dy { get; set; }
+        public double Ax { get; set; }
+        public double Ay { get; set; }
+        public double Scale { get; set; }
 
         public Bitmap Image
         {
@@ -93,12 +58,12 @@ namespace RhinoMocks
 
         public void Stop()
         {
-            _dx = _dy = _ax = _ay = 0;
+            Dx = Dy = Ax = Ay = 0;
         }
 
         public virtual void Draw(Graphics g)
         {
-            g.DrawImage(_image, (float)_x, (float)_y, (float)(Width * _scale), (float)(Height * _scale));
+            g.DrawImage(_image, (float)X, (float)Y, (float)(Width * Scale), (float)(Height * Scale));
         }
 
         /// <summary>
@@ -107,11 +72,11 @@ namespace RhinoMocks
         /// </summary>
         public virtual void Move()
         {
-            _dx += _ax;
-            _dy += _ay;
-            _x += _dx;
-            _y += _dy;
-            if (_x + Width < 0 || _x > _blast.Width || _y + Height < 0 || _y > _blast.Height)
+            Dx += Ax;
+            Dy += Ay;
+            X += Dx;
+            Y += Dy;
+            if (X + Width < 0 || X > _blast.Width || Y + Height < 0 || Y > _blast.Height)
             {
                 _isAlive = false;
             }
