@@ -84,7 +84,7 @@ namespace RhinoMocks
             {
                 Play();
             }
-            else if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            else if (IsShowingScoreCard)
             {
                 ScoreCard.Update(dt);
             }
@@ -93,6 +93,11 @@ namespace RhinoMocks
         private bool IsPlaying
         {
             get { return State == BBlastState.Playing || (State == BBlastState.FeatureTeam && !LevelDisplayer.IsActive); }
+        }
+
+        private bool IsShowingScoreCard
+        {
+            get { return State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore; }
         }
 
         private Buster CurrentBuster
@@ -212,7 +217,7 @@ namespace RhinoMocks
                 return;
             }
 
-            if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            if (IsShowingScoreCard)
             {
                 ScoreCard.OnMouseClick();
                 if (!ScoreCard.IsActive)
@@ -271,7 +276,7 @@ namespace RhinoMocks
             g.DrawString("Project: " + _project.Health + "%", BBFonts.ScoreFont, Brushes.Black, 260, 14);
             TextDisplayer.Draw(g);
             LevelDisplayer.Draw(g);
-            if (State == BBlastState.ScoreCard || State == BBlastState.FeatureTeamScore)
+            if (IsShowingScoreCard)
             {
                 ScoreCard.Draw(g);
             }
