@@ -68,6 +68,7 @@ namespace RhinoMocks
         /// </summary>
         public void Step(float dt)
         {
+            TextDisplayer.Update();
             if (State == BBlastState.LevelDisplay)
             {
                 LevelDisplayer.Update(dt);
@@ -153,7 +154,6 @@ namespace RhinoMocks
                 buster.Update();
             }
             _busterSelector.Update();
-            TextDisplayer.Update();
             _project.Update();
 
             if (IsPlaying && SpawnManager.BugsLeftInLevel == 0)

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Reflection;
 using System.Threading;
 using RhinoMocks;
@@ -41,6 +42,12 @@ namespace BBlastTests
                 // that fixed one) at 16 each.
                 Assert.Equal(64, (int)blast.ScoreCard.BBRating);
                 Assert.Equal(1094, blast.ScoreCard.TotalScore);
+
+                // The last fix's pop-up times out while the card is up.
+                Thread.Sleep(900);
+                blast.Step(0.03f);
+                FieldInfo texts = typeof(TextDisplayer).GetField("_texts", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Empty((IList)texts.GetValue(blast.TextDisplayer));
             }
         }
 
