@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using RhinoMocks;
 using Xunit;
@@ -7,6 +9,18 @@ namespace BBlastTests
 {
     public class PlayTests
     {
+        /// <summary>
+        /// The buster whose icon stands at the front of the selector's ring, lowest on screen.
+        /// </summary>
+        private static BusterTypes FrontBuster(TestBlast blast)
+        {
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            object selector = typeof(BBlast).GetField("_busterSelector", flags).GetValue(blast);
+            IEnumerable options = (IEnumerable)selector.GetType().GetField("_busterOptions", flags).GetValue(selector);
+            object front = options.Cast<object>().OrderBy(option => (int)option.GetType().GetProperty("Y").GetValue(option)).Last();
+            return (BusterTypes)front.GetType().GetField("_busterType", flags).GetValue(front);
+        }
+
         [Fact]
         public void BugsComeInFromTheRight()
         {
@@ -29,12 +43,14 @@ namespace BBlastTests
 
                 blast.Press(Keys.D2);
                 blast.Frames(5);
+                Assert.Equal(BusterTypes.Snip, FrontBuster(blast));
                 blast.ClickAt(500, 300);
                 blast.Wheel(-120);
                 blast.Frames(5);
                 blast.ClickAt(500, 300);
                 blast.Press(Keys.D5);
                 blast.Frames(10);
+                Assert.Equal(BusterTypes.BlackHole, FrontBuster(blast));
                 blast.ClickAt(500, 300);
 
                 Assert.Equal(1, score.ShotsFired[BusterTypes.Snip]);
