@@ -258,8 +258,7 @@ namespace RhinoMocks
             // Capped at 5 because there are only five bug colours.
             _bugColorsPerWave = Math.Min(5, _bugColorsPerWave + _bugColorsPerWaveAdder);
             _bugYSpread = Math.Min(_lowestYSpawnLoc, _bugYSpread + _bugYSpreadAdder);
-            // Casting 1.15 to long gives 1, so this multiplication leaves the interval unchanged.
-            _waveSpawnInterval *= (long)_waveSpawnMultiplier;
+            _waveSpawnInterval = (long)(_waveSpawnInterval * _waveSpawnMultiplier);
             _isSpawning = false;
         }
 

@@ -56,6 +56,8 @@ namespace BBlastTests
         {
             using (TestBlast blast = new TestBlast())
             {
+                FieldInfo waveSpawnInterval = typeof(SpawnManager).GetField("_waveSpawnInterval", BindingFlags.NonPublic | BindingFlags.Instance);
+                long pause = (long)waveSpawnInterval.GetValue(blast.SpawnManager);
                 EndStage(blast);
                 blast.ClickAt(500, 300);
                 Assert.Equal(BBlastState.ScoreCard, blast.State);
@@ -64,6 +66,8 @@ namespace BBlastTests
                 Assert.Equal(BBlastState.LevelDisplay, blast.State);
                 Assert.Equal(2, blast.SpawnManager.CurrentLevel);
                 Assert.Equal(19, blast.SpawnManager.BugsInLevel);
+                // The pause between waves grows by 15% a sprint.
+                Assert.Equal((long)(pause * 1.15), (long)waveSpawnInterval.GetValue(blast.SpawnManager));
                 Assert.Equal(0, blast.ScoreCard.CurrentScore.TotalShotsFired);
 
                 blast.Step(3f);
