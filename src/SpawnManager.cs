@@ -173,10 +173,9 @@ namespace RhinoMocks
                 return;
             }
 
-            // Picks among BugColorsPerWave consecutive colours, starting just above the seed and
-            // wrapping modulo 5. Example: seed 3 with 2 colours gives floor(1..2 + 3) % 5, which
-            // is mostly index 4.
-            int colorIndex = (int)Math.Floor(BBUtils.RandomDouble(1, BugColorsPerWave) + _bugColorSeed) % 5;
+            // Picks among BugColorsPerWave consecutive colours, starting at the seed and wrapping
+            // modulo 5. Example: seed 3 with 2 colours gives floor(0..2 + 3) % 5, index 3 or 4.
+            int colorIndex = (int)Math.Floor(BBUtils.RandomDouble(0, BugColorsPerWave) + _bugColorSeed) % 5;
 
             switch (colorIndex)
             {
