@@ -231,7 +231,11 @@ namespace RhinoMocks
             if (IsPlaying && buster.CanFire())
             {
                 buster.Fire(e.X, e.Y);
-                ScoreCard.CurrentScore.ShotsFired[buster.BusterType]++;
+                // A shot spends the whole bar, so a buster that can still fire made none.
+                if (!buster.CanFire())
+                {
+                    ScoreCard.CurrentScore.ShotsFired[buster.BusterType]++;
+                }
             }
         }
 

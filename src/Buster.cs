@@ -87,8 +87,10 @@ namespace RhinoMocks
 
         public override void Fire(double destX, double destY)
         {
-            base.Fire(destX, destY);
-            Star.MakeStar(_blast, BBlast.DeveloperX, BBlast.DeveloperY, destX, destY);
+            if (Star.MakeStar(_blast, BBlast.DeveloperX, BBlast.DeveloperY, destX, destY) != null)
+            {
+                base.Fire(destX, destY);
+            }
         }
     }
     
@@ -102,8 +104,10 @@ namespace RhinoMocks
 
         public override void Fire(double x, double y)
         {
-            base.Fire(x, y);
-            Snip.MakeSnip(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y);
+            if (Snip.MakeSnip(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y) != null)
+            {
+                base.Fire(x, y);
+            }
         }
     }
 
@@ -117,8 +121,10 @@ namespace RhinoMocks
 
         public override void Fire(double x, double y)
         {
-            base.Fire(x, y);
-            Bubble.MakeBubble(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y);
+            if (Bubble.MakeBubble(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y) != null)
+            {
+                base.Fire(x, y);
+            }
         }
     }
 
@@ -132,8 +138,10 @@ namespace RhinoMocks
 
         public override void Fire(double x, double y)
         {
-            base.Fire(x, y);
-            AcidBall.MakeAcidBall(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y);
+            if (AcidBall.MakeAcidBall(_blast, BBlast.DeveloperX, BBlast.DeveloperY, x, y) != null)
+            {
+                base.Fire(x, y);
+            }
         }
     }
 
