@@ -100,15 +100,19 @@ namespace RhinoMocks
 
         /// <summary>
         /// Scans the image row by row in 4-pixel cells from the flyer's cursor and skips fully
-        /// transparent cells. It returns null once the cursor passes the bottom.
+        /// transparent cells. It returns null once the cursor passes the bottom with nothing left to
+        /// carry.
         /// </summary>
         private Entity CreateAcidParticle(Flyer flyer)
         {
             Bitmap bucket = new Bitmap(ACID_PARTICLE_DIAMETER, ACID_PARTICLE_DIAMETER);
             bool captured = false;
+            int cellX, cellY;
 
             do
             {
+                cellX = _decayLoc[flyer].X;
+                cellY = _decayLoc[flyer].Y;
                 for (int x = 0; x < ACID_PARTICLE_DIAMETER; x++)
                 {
                     for (int y = 0; y < ACID_PARTICLE_DIAMETER; y++)
@@ -133,8 +137,9 @@ namespace RhinoMocks
                 {
                     _decayLoc[flyer].X = 0;
                     _decayLoc[flyer].Y += ACID_PARTICLE_DIAMETER;
-                    if (_decayLoc[flyer].Y >= flyer.Image.Height)
+                    if (_decayLoc[flyer].Y >= flyer.Image.Height && !captured)
                     {
+                        bucket.Dispose();
                         return null;
                     }
                 }
@@ -144,9 +149,8 @@ namespace RhinoMocks
 
             double dy = BBUtils.RandomDouble(1.5, 2.5);
             double ay = BBUtils.RandomDouble(0.6, 1.2);
-            // The particle is placed at the advanced cursor, which is one cell right of (or on the
-            // row after) the cell whose pixels it carries.
-            Entity entity = new Entity(_blast, bucket, flyer.X + _decayLoc[flyer].X, flyer.Y + _decayLoc[flyer].Y, 0, dy, 0, ay);
+            // The particle is placed at the cell whose pixels it carries.
+            Entity entity = new Entity(_blast, bucket, flyer.X + cellX, flyer.Y + cellY, 0, dy, 0, ay);
             return entity;
         }
     }
